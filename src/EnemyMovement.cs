@@ -18,7 +18,7 @@ public class EnemyMovement : MonoBehaviour
         transform.LookAt(_goal.position, Vector3.forward);
         Vector3 dir;
         dir = (_goal.position - transform.position).normalized;
-        transform.Translate(dir*2*Time.deltaTime,Space.Self);
+        transform.Translate(dir*2*Time.deltaTime,Space.World);
         // An enemy within 2.5 units of the goal costs one life and is removed the same frame.
         if (Vector2.Distance(transform.position, _goal.transform.position)<2.5f)
         {

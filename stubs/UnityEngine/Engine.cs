@@ -1,6 +1,6 @@
-// A plain stand-in for the Unity engine's objects, frame loop, time, input and animator, holding
-// only what the scripts and the example call. The host builds and registers its scene, then calls
-// PlayerLoop.Frame once a frame.
+// A plain stand-in for the Unity engine's objects, frame loop, time, input, animator and 2D physics,
+// holding only what the scripts and the example call. The host builds and registers its scene, then
+// calls PlayerLoop.Frame once a frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,22 +17,18 @@ public enum Space { World, Self }
 
 public class Object
 {
-    /// <summary>A clone that joins the scene; the parent is taken, but there is no hierarchy.</summary>
+    /// <summary>The parent is taken, but there is no hierarchy.</summary>
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent = null)
     {
-        var clone = new GameObject(original.name + "(Clone)", true) { tag = original.tag, layer = original.layer };
-        clone.components.Clear();
-        clone.components.AddRange(original.components.Select(component => component.CloneTo(clone)));
-        clone.transform = clone.GetComponent<Transform>();
-        clone.transform.position = position;
-        clone.transform.rotation = rotation;
-        clone.SetActive(original.activeSelf);
+        var clone = (GameObject)original.MemberwiseClone();
+        clone.name += "(Clone)";
+        clone.components = original.components.Select(component => component.CloneTo(clone)).ToList();
+        (clone.transform.position, clone.transform.rotation) = (position, rotation);
         PlayerLoop.objects.Add(clone);
         PlayerLoop.Awake(clone);
         return clone;
     }
 
-    /// <summary>The object leaves the scene at the end of the frame.</summary>
     public static void Destroy(Object obj) => PlayerLoop.destroyed.Add((GameObject)obj);
 
     public static T[] FindObjectsOfType<T>() where T : Component =>
@@ -43,15 +39,15 @@ public class GameObject : Object
 {
     public string name, tag = "Untagged";
     public int layer;
-    public Transform transform;
-    internal readonly List<Component> components = new();
+    internal List<Component> components = new();
     public bool activeSelf { get; private set; } = true;
+    public Transform transform => GetComponent<Transform>();
 
     /// <summary>Joins the loaded scene, unless it is a prefab, which only its clones do.</summary>
     public GameObject(string name, bool prefab = false)
     {
         this.name = name;
-        transform = AddComponent<Transform>();
+        AddComponent<Transform>();
         if (!prefab)
         {
             PlayerLoop.objects.Add(this);
@@ -89,7 +85,6 @@ public class Component : Object
     }
 }
 
-/// <summary>World space only: there is no hierarchy.</summary>
 public class Transform : Component
 {
     public Vector3 position;
@@ -108,7 +103,6 @@ public class Transform : Component
 
 public class MonoBehaviour : Component
 {
-    /// <summary>Runs the named coroutine to its first yield; the frame loop resumes it.</summary>
     public void StartCoroutine(string methodName) => PlayerLoop.Resume(this, (IEnumerator)PlayerLoop.Call(this, methodName));
 }
 
@@ -119,13 +113,12 @@ public class WaitForSeconds
     public WaitForSeconds(float seconds) => this.seconds = seconds;
 }
 
-/// <summary>The animator controller in plainest form: clips by trigger name, each with a length in
-/// seconds and an optional end event, a method called on the behaviours of its object.</summary>
+/// <summary>Clips by trigger name, each with a length and an optional end event.</summary>
 public class Animator : Component
 {
     public readonly Dictionary<string, (float length, string endEvent)> clips = new();
     string playing;
-    float time;
+    double time;
 
     public void SetTrigger(string name) => (playing, time) = (name, 0);
 
@@ -151,7 +144,7 @@ public static class Time
 
 public static class Debug
 {
-    /// <summary>Writes to standard error, the player's log.</summary>
+    /// <summary>Writes to the player's log, standard error.</summary>
     public static void Log(object message) => Console.Error.WriteLine(message);
 }
 
@@ -171,7 +164,7 @@ public struct Touch
     public TouchPhase phase;
 }
 
-/// <summary>The keys pressed and touches begun that the host gives for one frame.</summary>
+/// <summary>What the host gives for one frame.</summary>
 public static class Input
 {
     public static readonly List<KeyCode> keysDown = new();
@@ -183,38 +176,30 @@ public static class Input
     public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 }
 
-/// <summary>The player's frame loop over the loaded scene.</summary>
 public static class PlayerLoop
 {
     internal static readonly List<GameObject> objects = new(), destroyed = new();
     static readonly HashSet<MonoBehaviour> started = new();
-    static readonly List<(MonoBehaviour owner, IEnumerator routine, float wait)> routines = new();
+    static readonly List<(MonoBehaviour owner, IEnumerator routine, double at)> routines = new();
+    /// <summary>Seconds of scaled time, the clock that coroutines wait on.</summary>
+    static double time;
     static HashSet<(Collider2D, Collider2D)> touching = new();
 
     public static void Frame(float seconds)
     {
         Time.deltaTime = seconds * Time.timeScale;
-        var behaviours = Object.FindObjectsOfType<MonoBehaviour>();
-        foreach (var behaviour in behaviours.Where(started.Add))
-        {
-            Call(behaviour, "Start");
-        }
-        foreach (var behaviour in behaviours)
+        time += Time.deltaTime;
+        foreach (var behaviour in Start())
         {
             Call(behaviour, "Update");
         }
-        // Coroutines wait in scaled time, and end with their object.
-        var waiting = routines.Where(r => objects.Contains(r.owner.gameObject)).ToList();
-        routines.Clear();
-        foreach (var (owner, routine, wait) in waiting)
+        foreach (var due in routines.Where(r => r.at <= time).ToList())
         {
-            if (wait > Time.deltaTime)
+            routines.Remove(due);
+            // A coroutine ends with its object.
+            if (objects.Contains(due.owner.gameObject))
             {
-                routines.Add((owner, routine, wait - Time.deltaTime));
-            }
-            else
-            {
-                Resume(owner, routine);
+                Resume(due.owner, due.routine);
             }
         }
         var now = Object.FindObjectsOfType<Collider2D>().SelectMany(a => a.Overlapping().Select(b => (a, b))).ToHashSet();
@@ -233,23 +218,32 @@ public static class PlayerLoop
         Input.touches.Clear();
     }
 
+    static MonoBehaviour[] Start()
+    {
+        var behaviours = Object.FindObjectsOfType<MonoBehaviour>();
+        foreach (var behaviour in behaviours.Where(started.Add))
+        {
+            Call(behaviour, "Start");
+        }
+        return behaviours;
+    }
+
     internal static void Resume(MonoBehaviour owner, IEnumerator routine)
     {
         if (routine.MoveNext())
         {
-            routines.Add((owner, routine, (routine.Current as WaitForSeconds)?.seconds ?? 0));
+            routines.Add((owner, routine, time + ((routine.Current as WaitForSeconds)?.seconds ?? 0)));
         }
     }
 
     internal static void Load(Action build)
     {
+        // What is left of the old scene's runs no more, as its objects are gone.
         objects.Clear();
-        destroyed.Clear();
-        started.Clear();
-        routines.Clear();
-        touching.Clear();
         build();
         objects.ToList().ForEach(Awake);
+        // A loaded scene has started before the player can act.
+        Start();
     }
 
     internal static void Awake(GameObject gameObject)
@@ -268,7 +262,54 @@ public static class PlayerLoop
         }
     }
 
-    /// <summary>Calls a behaviour's method by name, private or not, as Unity does.</summary>
+    /// <summary>By name, private or not, as Unity does.</summary>
     internal static object Call(MonoBehaviour behaviour, string methodName, params object[] args) =>
         behaviour.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(behaviour, args);
+}
+
+public class Collider2D : Component
+{
+    public Vector2 size;
+
+    internal IEnumerable<Collider2D> Overlapping() => FindObjectsOfType<Collider2D>().Where(other => other != this &&
+        MathF.Abs(transform.position.x - other.transform.position.x) < (size.x + other.size.x) / 2 &&
+        MathF.Abs(transform.position.y - other.transform.position.y) < (size.y + other.size.y) / 2);
+
+    /// <summary>Each normal is the unit vector from the other box's centre to this one's.</summary>
+    public int GetContacts(ContactPoint2D[] contacts)
+    {
+        var others = Overlapping().Take(contacts.Length).ToArray();
+        for (int i = 0; i < others.Length; i++)
+        {
+            contacts[i].normal = (transform.position - others[i].transform.position).normalized;
+        }
+        return others.Length;
+    }
+}
+
+public struct ContactPoint2D
+{
+    public Vector2 normal;
+}
+
+public struct LayerMask
+{
+    public int value;
+}
+
+public struct ContactFilter2D
+{
+    internal LayerMask layerMask;
+
+    public void SetLayerMask(LayerMask layerMask) => this.layerMask = layerMask;
+}
+
+public static class Physics2D
+{
+    public static int OverlapCollider(Collider2D collider, ContactFilter2D contactFilter, Collider2D[] results)
+    {
+        var hits = collider.Overlapping().Where(other => (contactFilter.layerMask.value & 1 << other.gameObject.layer) != 0).Take(results.Length).ToArray();
+        hits.CopyTo(results, 0);
+        return hits.Length;
+    }
 }

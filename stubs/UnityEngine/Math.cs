@@ -1,6 +1,7 @@
 // A plain stand-in for the Unity engine's vector and rotation math, holding only what the scripts
-// and the example call. A rotation is a unit quaternion and angles are in degrees, as in Unity.
+// and the example call; System.Numerics does the rotations. Angles are in degrees, as in Unity.
 using System;
+using N = System.Numerics;
 
 namespace UnityEngine;
 
@@ -44,43 +45,22 @@ public struct Quaternion
 {
     public float x, y, z, w;
     public static Quaternion identity => new(0, 0, 0, 1);
+    N.Quaternion numerics => new(x, y, z, w);
 
     public Quaternion(float x, float y, float z, float w) => (this.x, this.y, this.z, this.w) = (x, y, z, w);
 
+    static Quaternion From(N.Quaternion q) => new(q.X, q.Y, q.Z, q.W);
+
     /// <summary>Turns z degrees about z, then x about x, then y about y.</summary>
-    public static Quaternion Euler(Vector3 euler)
-    {
-        static Quaternion Turn(float degrees, float ax, float ay, float az)
-        {
-            float half = degrees * MathF.PI / 360, sin = MathF.Sin(half);
-            return new(ax * sin, ay * sin, az * sin, MathF.Cos(half));
-        }
-        return Turn(euler.y, 0, 1, 0) * Turn(euler.x, 1, 0, 0) * Turn(euler.z, 0, 0, 1);
-    }
+    public static Quaternion Euler(Vector3 euler) =>
+        From(N.Quaternion.CreateFromYawPitchRoll(euler.y * MathF.PI / 180, euler.x * MathF.PI / 180, euler.z * MathF.PI / 180));
 
     /// <summary>Turns local z to forward and local y toward upwards.</summary>
     public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
     {
-        // a, b and c are the turned x, y and z axes: the columns of the rotation matrix.
+        // a, b and c are the turned x, y and z axes, the rows of the rotation matrix.
         Vector3 c = forward.normalized, a = Vector3.Cross(upwards, c).normalized, b = Vector3.Cross(c, a);
-        float trace = a.x + b.y + c.z, s;
-        if (trace > 0)
-        {
-            s = MathF.Sqrt(trace + 1) * 2;
-            return new((b.z - c.y) / s, (c.x - a.z) / s, (a.y - b.x) / s, s / 4);
-        }
-        if (a.x > b.y && a.x > c.z)
-        {
-            s = MathF.Sqrt(1 + a.x - b.y - c.z) * 2;
-            return new(s / 4, (b.x + a.y) / s, (c.x + a.z) / s, (b.z - c.y) / s);
-        }
-        if (b.y > c.z)
-        {
-            s = MathF.Sqrt(1 + b.y - a.x - c.z) * 2;
-            return new((b.x + a.y) / s, s / 4, (c.y + b.z) / s, (c.x - a.z) / s);
-        }
-        s = MathF.Sqrt(1 + c.z - a.x - b.y) * 2;
-        return new((c.x + a.z) / s, (c.y + b.z) / s, s / 4, (a.y - b.x) / s);
+        return From(N.Quaternion.CreateFromRotationMatrix(new N.Matrix4x4(a.x, a.y, a.z, 0, b.x, b.y, b.z, 0, c.x, c.y, c.z, 0, 0, 0, 0, 1)));
     }
 
     /// <summary>The angles that Euler turns back into this rotation, each in [0, 360).</summary>
@@ -95,16 +75,11 @@ public struct Quaternion
         }
     }
 
-    public static Quaternion operator *(Quaternion a, Quaternion b) => new(
-        a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
-        a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
-        a.w * b.z + a.x * b.y - a.y * b.x + a.z * b.w,
-        a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+    public static Quaternion operator *(Quaternion a, Quaternion b) => From(a.numerics * b.numerics);
 
     public static Vector3 operator *(Quaternion q, Vector3 v)
     {
-        var axis = new Vector3(q.x, q.y, q.z);
-        var t = Vector3.Cross(axis, v) * 2;
-        return v + t * q.w + Vector3.Cross(axis, t);
+        var turned = N.Vector3.Transform(new N.Vector3(v.x, v.y, v.z), q.numerics);
+        return new(turned.X, turned.Y, turned.Z);
     }
 }

@@ -29,7 +29,7 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.UI
 {
-    /// <summary>TowerShoot imports this module and calls nothing in it; the host clicks for the buttons.</summary>
+    /// <summary>Only imported: the host clicks for the buttons.</summary>
     public class Button
     {
     }
